@@ -105,10 +105,10 @@ public class AI : CharacterScript
 		{
 		case CharacterScript.actions.Stay:
 			{
-				// r runs from 0 to the sum minus one, and r equal to chanceToMove still moves.
-				// With 30 and 70, values 31..99 throw (69 in 100) and 0..30 move.
+				// r runs from 0 to the sum minus one. With 30 and 70, values 30..99 throw (70 in 100)
+				// and 0..29 move.
 				int r = Random.Range(0, chanceToMove + chanceToThrow);
-				if (r > chanceToMove)
+				if (r >= chanceToMove)
 					tryToThrow();
 				else 
 					tryToMove();
@@ -242,9 +242,9 @@ public class AI : CharacterScript
 				
 				int r = Random.Range(0, chanceToMoveDiagonal + chanceToMoveLinear);
 				Vector3 shift = new Vector3(0.0f,0.0f,0.0f);
-				// A sideways shift is added only when r exceeds chanceToMoveLinear: with 10 and
-				// 90, values 91..99, 9 in 100.
-				if (r > chanceToMoveLinear) 
+				// A sideways shift is added only when r reaches chanceToMoveLinear: with 10 and
+				// 90, values 90..99, 10 in 100.
+				if (r >= chanceToMoveLinear) 
 				{
 					shift = Vector3.left * Random.Range(0.0f, maxMoveDistance);
 					if (Random.value > 0.5f)
