@@ -135,6 +135,7 @@ public class Match {
 			shownStates[body] = state;
 		}
 		GameObject.all.RemoveAll(o => !o);
+		characters.RemoveAll(o => !o);
 	}
 
 	private void touch (GameObject ball, Collider ballCollider) {
