@@ -263,12 +263,14 @@ public class JobTests {
 	public void clearingAListDestroysItsCharacters () {
 		Assert.Single(globals.Players);
 		Assert.Equal(2, globals.Enemies.Count);
+		GameObject enemy = body(1);
 		globals.clearEnemies();
 		Assert.Empty(globals.Enemies);
-		Assert.False(body(1) || body(2));
+		Assert.False(enemy || body(2));
 		Assert.True(body(0));
 		match.frame();
-		Assert.DoesNotContain(body(1), GameObject.all);
+		Assert.DoesNotContain(enemy, GameObject.all);
+		Assert.Single(match.characters);
 	}
 
 	[Fact]
