@@ -177,7 +177,7 @@ public class Match {
 		return false;
 	}
 
-	public bool allDead (string side) {
+	private bool allDead (string side) {
 		return characters.TrueForAll(body => body.tag != side || body.GetComponent<CharacterScript>().CurrentState == CharacterScript.states.Dead);
 	}
 
