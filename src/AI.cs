@@ -140,8 +140,8 @@ public class AI : CharacterScript
 		{
 			currentAction = actions.Stay;
 			updatingAction = false;
-			hideSnowball();
 		}
+		hideSnowball();
 	}
 	
 	public override void endShock()

@@ -43,7 +43,7 @@ public class ThrowBall : MonoBehaviour {
 	void Update () {
 		// At full charge the indicator fades toward white and snaps back each cycle. With
 		// forceIndicatorBlinkTime 1, one cycle takes 1 second.
-		if (currentSpeed==maxSpeed){
+		if (currentSpeed==maxSpeed && forceIndicator){
 			timer += Time.deltaTime * forceIndicatorBlinkTime;
 			forceIndicator.renderer.material.color = Color.Lerp(forceIndicatorStartColor, Color.white, timer);
 			if (timer >= forceIndicatorBlinkTime){

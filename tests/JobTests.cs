@@ -236,6 +236,10 @@ public class JobTests {
 		match.command("wait 1.5");
 		Assert.Equal(0.4f, indicator.localScale.x, 3);
 		Assert.NotEqual(start.g, indicator.renderer.material.color.g);
+		thrower(0).forceIndicator = null;
+		match.command("wait 0.1");
+		match.command("release");
+		Assert.Equal(-150, ballOf("Player").GetComponent<Rigidbody>().velocity.z, 3);
 	}
 
 	[Fact]
