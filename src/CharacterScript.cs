@@ -134,7 +134,7 @@ public class CharacterScript : MonoBehaviour
 		// эффект попадания
 		if (snowSplashMarker && snowSplash)
 		{
-			Transform splash = Instantiate(snowSplash, snowSplashMarker.position, transform.rotation) as Transform;
+			Instantiate(snowSplash, snowSplashMarker.position, transform.rotation);
 		}
 			
 		DragableObject dragObject = (DragableObject)GetComponent(typeof(DragableObject));
