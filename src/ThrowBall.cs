@@ -59,19 +59,19 @@ public class ThrowBall : MonoBehaviour {
 			currentAnimator.SetBool("IsThrow", true);
 		}
 
-		Rigidbody ballX;
+		Rigidbody ball;
 		if(throwMarker){
-			ballX = Instantiate(ballInstance, throwMarker.position, transform.rotation) as Rigidbody;
+			ball = Instantiate(ballInstance, throwMarker.position, transform.rotation) as Rigidbody;
 		}else{
-			ballX = Instantiate(ballInstance, transform.position, transform.rotation) as Rigidbody;
+			ball = Instantiate(ballInstance, transform.position, transform.rotation) as Rigidbody;
 		}
 		// Launch is along local world Z only. The vertical speed is the angle field used directly
 		// as a velocity.
 		float direction = 1;
 		if (throwToLeft) direction = -1;
-		ballX.velocity = new Vector3(0, angle, currentSpeed * direction);
+		ball.velocity = new Vector3(0, angle, currentSpeed * direction);
 		// Keeps the ball from colliding with its thrower's own side.
-		Globals.Instance.setIgnorCollisionByTag(ballX.collider, this.tag);
+		Globals.Instance.setIgnorCollisionByTag(ball.collider, this.tag);
 		// Resets the charge after each throw, which also hides the indicator.
 		setSpeed (minSpeed);
 		if (forceIndicator){
