@@ -65,7 +65,7 @@ public class ThrowBall : MonoBehaviour {
 		}else{
 			ball = Instantiate(ballInstance, transform.position, transform.rotation) as Rigidbody;
 		}
-		// Launch is along local world Z only. The vertical speed is the angle field used directly
+		// Launch is along world Z only. The vertical speed is the angle field used directly
 		// as a velocity.
 		float direction = 1;
 		if (throwToLeft) direction = -1;
